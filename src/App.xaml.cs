@@ -9,7 +9,6 @@ using System.Windows;
 using EVRINO.PlayHelper.Helpers;
 using EVRINO.PlayHelper.Datas.Prefs;
 using log4net.Repository.Hierarchy;
-using EVRINO.PlayHelper.Datas.Enums;
 
 namespace EVRINO.PlayHelper
 {

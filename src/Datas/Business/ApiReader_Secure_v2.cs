@@ -3,7 +3,7 @@ using System.Text.Json;
 
 using EVRINO.Units_Core;
 
-namespace EVRINO.PlayHelper.Datas.Business
+namespace EVRINO.PlayHelper.Datas
 {
     /// <summary>
     /// Offers the same calls as ApiReader_v2, but the POST and typed GET methods take User and

@@ -3,7 +3,7 @@ using System.Text.Json;
 
 using EVRINO.Units_Core;
 
-namespace EVRINO.PlayHelper.Datas.Business
+namespace EVRINO.PlayHelper.Datas
 {
     /// <summary>
     /// Глуповатый ридер, всё самое необходимое для запросов к Api через REST метод GET/POST

@@ -62,7 +62,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 					PropertyNameCaseInsensitive = true
 				});
 
-			_apiReaderSecure.PostMyType(_url, Login, Salt, _dataText, out var _resultObject);
+			_apiReaderSecure.PostMyType<object>(_url, Login, Salt, _dataText, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<int?> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -103,7 +103,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				{
 					PropertyNameCaseInsensitive = true
 				});
-			_apiReaderSecure.PostMyType(_url, Login, Salt, _dataText, out var _resultObject);
+			_apiReaderSecure.PostMyType<object>(_url, Login, Salt, _dataText, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<int?> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -118,7 +118,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			if (string.IsNullOrWhiteSpace(Salt)) { return -1; }
 			var _url = $"https://api.consoleshop.example/v1/Chats/MarkaAsReaded_AllFromUsers";
 			// Sends an empty body, so Login and Salt are the only inputs.
-			_apiReaderSecure.PostMyType(_url, Login, Salt, "", out var _resultObject);
+			_apiReaderSecure.PostMyType<object>(_url, Login, Salt, "", out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<int?> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -141,7 +141,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				if (SkipLast != null && SkipLast > 0) { _url += $"SkipLast={SkipLast}&"; }
 				if (Count != null && Count > 0) { _url += $"Count={Count}"; }
 			}
-			_apiReaderSecure.GetMyType(_url, Login, Salt, out var _resultObject);
+			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<List<Model_Api_ChatMessage>> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -158,7 +158,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		{
 			var _url = "https://api.consoleshop.example/v1";
 			_url += $"/Chats/GetAttachment?Chat_AttachmentID={ID}";
-			_apiReaderSecure.GetMyType(_url, Login, Salt, out var _resultObject);
+			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<Model_Api_ChatMessageAttachment> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))

@@ -34,7 +34,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			if (string.IsNullOrWhiteSpace(Login)) { return null; }
 			if (string.IsNullOrWhiteSpace(Guid)) { return null; }
 			var _url = $"https://api.consoleshop.example/v1/Clients/GetClientData";
-			_apiReaderSecure.GetMyType(_url, Login, Guid, out var _resultObject);
+			_apiReaderSecure.GetMyType<object>(_url, Login, Guid, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<Model_Api_ClientData> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -66,7 +66,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				{
 					PropertyNameCaseInsensitive = true
 				});
-			_apiReader.PostMyType(_url, _dataText, out var _resultObject);
+			_apiReader.PostMyType<object>(_url, _dataText, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<string> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -108,7 +108,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				{
 					PropertyNameCaseInsensitive = true
 				});
-			_apiReader.PostMyType(_url, _dataText, out var _resultObject);
+			_apiReader.PostMyType<object>(_url, _dataText, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<string> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -125,7 +125,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		public Model_Api_ChangeDates GetChangeDates()
 		{
 			var _url = $"https://api.consoleshop.example/v1/ZDevelopers/GetChangeDates";
-			_apiReader.GetMyType(_url, out var _resultObject);
+			_apiReader.GetMyType<object>(_url, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<Model_Api_ChangeDates> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -148,7 +148,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				_url += "?";
 				_url += $"RequestID={RequestID}";
 			}
-			_apiReaderSecure.GetMyType(_url, Login, Guid, out var _resultObject);
+			_apiReaderSecure.GetMyType<object>(_url, Login, Guid, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<Model_Api_ChangeDates> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))

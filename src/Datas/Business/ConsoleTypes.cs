@@ -29,7 +29,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		public List<Model_Api_ConsoleType> GetConsole_TypesList()
 		{
 			var _url = $"https://api.consoleshop.example/v1/Console_Types/GetConsole_TypesList";
-			_apiReader.GetMyType(_url, out var _resultObject);
+			_apiReader.GetMyType<object>(_url, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<List<Model_Api_ConsoleType>> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))

@@ -50,7 +50,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				{
 					PropertyNameCaseInsensitive = true
 				});
-			_apiReaderSecure.PostMyType(_url, Login, Salt, _dataText, out var _resultObject);
+			_apiReaderSecure.PostMyType<object>(_url, Login, Salt, _dataText, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<int?> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -88,7 +88,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				{
 					PropertyNameCaseInsensitive = true
 				});
-			_apiReaderSecure.PostMyType(_url, Login, Salt, _dataText, out var _resultObject);
+			_apiReaderSecure.PostMyType<object>(_url, Login, Salt, _dataText, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<int?> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -105,7 +105,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		public List<Model_Api_RequestStatus> GetRequestStatusesList()
 		{
 			var _url = $"https://api.consoleshop.example/v1/Requests/GetRequestStatusesList";
-			_apiReader.GetMyType(_url, out var _resultObject);
+			_apiReader.GetMyType<object>(_url, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<List<Model_Api_RequestStatus>> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -122,7 +122,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			if (string.IsNullOrWhiteSpace(Login)) { return null; }
 			if (string.IsNullOrWhiteSpace(Salt)) { return null; }
 			var _url = $"https://api.consoleshop.example/v1/Requests/GetRequestsList";
-			_apiReaderSecure.GetMyType(_url, Login, Salt, out var _resultObject);
+			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<List<Model_Api_Request>> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))

@@ -33,7 +33,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			if (string.IsNullOrWhiteSpace(Login)) { return null; }
 			if (string.IsNullOrWhiteSpace(Salt)) { return null; }
 			var _url = $"https://api.consoleshop.example/v1/Talks/Get_UnreadedCount";
-			_apiReaderSecure.GetMyType(_url, Login, Salt, out var _resultObject);
+			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			return _resultText.ToInt_Nullable();
 		}
@@ -50,7 +50,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				_url += "?";
 				_url += $"RequestID={RequestID}";
 			}
-			_apiReaderSecure.GetMyType(_url, Login, Salt, out var _resultObject);
+			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			return _resultText.ToInt_Nullable();
 		}
@@ -82,7 +82,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 					PropertyNameCaseInsensitive = true
 				});
 
-			_apiReaderSecure.PostMyType(_url, Login, Salt, _dataText, out var _resultObject);
+			_apiReaderSecure.PostMyType<object>(_url, Login, Salt, _dataText, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<int?> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -125,7 +125,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				{
 					PropertyNameCaseInsensitive = true
 				});
-			_apiReaderSecure.PostMyType(_url, Login, Salt, _dataText, out var _resultObject);
+			_apiReaderSecure.PostMyType<object>(_url, Login, Salt, _dataText, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<int?> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -148,7 +148,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				_url += "?";
 				_url += $"RequestID={RequestID}";
 			}
-			_apiReaderSecure.PostMyType(_url, Login, Salt, "", out var _resultObject);
+			_apiReaderSecure.PostMyType<object>(_url, Login, Salt, "", out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<int?> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -171,7 +171,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				if (SkipLast != null && SkipLast > 0) { _url += $"SkipLast={SkipLast}&"; }
 				if (Count != null && Count > 0) { _url += $"Count={Count}"; }
 			}
-			_apiReaderSecure.GetMyType(_url, Login, Salt, out var _resultObject);
+			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<List<Model_Api_ChatMessage>> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
@@ -187,7 +187,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		{
 			var _url = "https://api.consoleshop.example/v1";
 			_url += $"/Talks/GetAttachment?Chat_AttachmentID={ID}";
-			_apiReaderSecure.GetMyType(_url, Login, Salt, out var _resultObject);
+			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<Model_Api_ChatMessageAttachment> _result = null;
 			if (!string.IsNullOrWhiteSpace(_resultText))
