@@ -8,7 +8,6 @@ using System.Text;
 using System.Windows;
 using EVRINO.PlayHelper.Helpers;
 using EVRINO.PlayHelper.Datas.Prefs;
-using log4net.Repository.Hierarchy;
 
 namespace EVRINO.PlayHelper
 {

@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace EVRINO.PlayHelper.Datas.Prefs
 {
 	/// <summary>
