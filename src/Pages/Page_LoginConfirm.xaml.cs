@@ -32,6 +32,11 @@ namespace EVRINO.PlayHelper.Pages
         private Background_Phone_Login background_Phone_Login;
 
         /// <summary>
+        /// Background: new code for the phone
+        /// </summary>
+        private Background_Phone_GetCode background_Phone_GetCode;
+
+        /// <summary>
         /// Загрузка списка запросов
         /// </summary>
         public Background_Request_GetList background_Request_GetList;
@@ -49,6 +54,8 @@ namespace EVRINO.PlayHelper.Pages
             background_Phone_Login.EvrinoEv_Complete += Background_Phone_Login_EvrinoEv_Complete;
 
             background_Request_GetList = new();
+
+            background_Phone_GetCode = new();
             background_Request_GetList.EvrinoEv_Complete += Background_Request_GetList_EvrinoEv_Complete;
 
             InitializeComponent();
@@ -376,6 +383,7 @@ namespace EVRINO.PlayHelper.Pages
         /// </summary>
         private void button_NewCode_Click(object sender, RoutedEventArgs e)
         {
+            background_Phone_GetCode.Start(VarsWin.LoginPhone);
             StartTimer_NewCode();
         }
 

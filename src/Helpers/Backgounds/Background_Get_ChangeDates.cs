@@ -55,6 +55,9 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
                 _data = _bl.Clients.GetChangeDatesAuth(AppConfig.Client_Login, AppConfig.Client_Guid, VarsWin.Selected_RequestID);
             else
                 _data = _bl.Clients.GetChangeDates();
+
+            if (_data != null)
+                VarsWin.ChangeDates = _data;
         }
 
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
