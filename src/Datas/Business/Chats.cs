@@ -48,7 +48,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			if (string.IsNullOrWhiteSpace(Login)) { return -1; }
 			if (string.IsNullOrWhiteSpace(Salt)) { return -1; }
 			if (string.IsNullOrWhiteSpace(Value)) { return -1; }
-			var _url = $"https://api.consoleshop.example/v1/Chats/AddMessage";
+			var _url = $"{AppConfig.Api_Url}/Chats/AddMessage";
 			var _data = new
 			{
 				Message = Value,
@@ -82,7 +82,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			if (string.IsNullOrWhiteSpace(Login)) { return -1; }
 			if (string.IsNullOrWhiteSpace(Salt)) { return -1; }
 			if (string.IsNullOrWhiteSpace(FileName)) { return -1; }
-			var _url = $"https://api.consoleshop.example/v1/Chats/AddMessage_WithAttach";
+			var _url = $"{AppConfig.Api_Url}/Chats/AddMessage_WithAttach";
 			// Base64 grows the payload by a third. A 3 MB file becomes about 4 MB of JSON text.
 			var _data = new Model_Api_Chat_AddMessage_WithAttach()
 			{
@@ -116,7 +116,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		{
 			if (string.IsNullOrWhiteSpace(Login)) { return -1; }
 			if (string.IsNullOrWhiteSpace(Salt)) { return -1; }
-			var _url = $"https://api.consoleshop.example/v1/Chats/MarkaAsReaded_AllFromUsers";
+			var _url = $"{AppConfig.Api_Url}/Chats/MarkaAsReaded_AllFromUsers";
 			// Sends an empty body, so Login and Salt are the only inputs.
 			_apiReaderSecure.PostMyType<object>(_url, Login, Salt, "", out var _resultObject);
 			string _resultText = _resultObject?.ToString();
@@ -134,7 +134,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		/// </summary>
 		public List<Model_Api_ChatMessage> GetList(string Login, string Salt, int? SkipLast = null, int? Count = null)
 		{
-			var _url = $"https://api.consoleshop.example/v1/Chats/GetList";
+			var _url = $"{AppConfig.Api_Url}/Chats/GetList";
 			if ((SkipLast != null && SkipLast > 0) || (Count != null && Count > 0))
 			{
 				_url += "?";
@@ -156,7 +156,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		/// </summary>
 		public byte[] GetAttachment(string Login, string Salt, long ID)
 		{
-			var _url = "https://api.consoleshop.example/v1";
+			var _url = AppConfig.Api_Url;
 			_url += $"/Chats/GetAttachment?Chat_AttachmentID={ID}";
 			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();

@@ -33,7 +33,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		{
 			if (string.IsNullOrWhiteSpace(Login)) { return null; }
 			if (string.IsNullOrWhiteSpace(Guid)) { return null; }
-			var _url = $"https://api.consoleshop.example/v1/Clients/GetClientData";
+			var _url = $"{AppConfig.Api_Url}/Clients/GetClientData";
 			_apiReaderSecure.GetMyType<object>(_url, Login, Guid, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<Model_Api_ClientData> _result = null;
@@ -55,7 +55,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		)
 		{
 			if (string.IsNullOrWhiteSpace(Phone)) { return -1; }
-			var _url = $"https://api.consoleshop.example/v1/Clients/Phone_GetCode";
+			var _url = $"{AppConfig.Api_Url}/Clients/Phone_GetCode";
 			var _data = new
 			{
 				Phone = Helper_Mask.Get_ClearPhone(Phone),
@@ -96,7 +96,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 				Salt = "";
 				return -1;
 			}
-			var _url = $"https://api.consoleshop.example/v1/Clients/Phone_Login";
+			var _url = $"{AppConfig.Api_Url}/Clients/Phone_Login";
 			var _data = new
 			{
 				Phone = Helper_Mask.Get_ClearPhone(Phone),
@@ -124,7 +124,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		/// </summary>
 		public Model_Api_ChangeDates GetChangeDates()
 		{
-			var _url = $"https://api.consoleshop.example/v1/ZDevelopers/GetChangeDates";
+			var _url = $"{AppConfig.Api_Url}/ZDevelopers/GetChangeDates";
 			_apiReader.GetMyType<object>(_url, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<Model_Api_ChangeDates> _result = null;
@@ -142,7 +142,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		{
 			if (string.IsNullOrWhiteSpace(Login)) { return null; }
 			if (string.IsNullOrWhiteSpace(Guid)) { return null; }
-			var _url = $"https://api.consoleshop.example/v1/ZDevelopers/GetChangeDatesAuth";
+			var _url = $"{AppConfig.Api_Url}/ZDevelopers/GetChangeDatesAuth";
 			if (RequestID > 0)
 			{
 				_url += "?";
@@ -164,19 +164,19 @@ namespace EVRINO.PlayHelper.Datas.Business
 		/// </summary>
 		public string GetLink_ForBuy()
 		{
-			var _url = $"https://api.consoleshop.example/v1/ZDevelopers/GetLink_ForBuy";
+			var _url = $"{AppConfig.Api_Url}/ZDevelopers/GetLink_ForBuy";
 			_apiReader.GetMyType<string>(_url, out var _resultObject);
 			return _resultObject;
 		}
 		public string GetLink_Privacy()
 		{
-			var _url = $"https://api.consoleshop.example/v1/ZDevelopers/GetLink_Privacy";
+			var _url = $"{AppConfig.Api_Url}/ZDevelopers/GetLink_Privacy";
 			_apiReader.GetMyType<string>(_url, out var _resultObject);
 			return _resultObject;
 		}
 		public string GetLink_Terms()
 		{
-			var _url = $"https://api.consoleshop.example/v1/ZDevelopers/GetLink_Terms";
+			var _url = $"{AppConfig.Api_Url}/ZDevelopers/GetLink_Terms";
 			_apiReader.GetMyType<string>(_url, out var _resultObject);
 			return _resultObject;
 		}

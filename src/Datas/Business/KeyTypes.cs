@@ -28,7 +28,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		/// </summary>
 		public List<Model_Api_KeyType> GetList()
 		{
-			var _url = $"https://api.consoleshop.example/v1/KeyData_Types/GetKeyData_TypesList";
+			var _url = $"{AppConfig.Api_Url}/KeyData_Types/GetKeyData_TypesList";
 			_apiReader.GetMyType<object>(_url, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<List<Model_Api_KeyType>> _result = null;

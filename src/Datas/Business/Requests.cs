@@ -35,7 +35,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			int ConsoleTypeID, string FIO, string Phone, string Email, string KeyVal,
 			out string Message)
 		{
-			var _url = $"https://api.consoleshop.example/v1/Requests/RequestAdd";
+			var _url = $"{AppConfig.Api_Url}/Requests/RequestAdd";
 			var _data = new
 			{
 				ConsoleTypeID = ConsoleTypeID,
@@ -71,7 +71,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			string Account_Password_Turkish, 
 			out string Message)
 		{
-			var _url = $"https://api.consoleshop.example/v1/Requests/RequestAddTurkish";
+			var _url = $"{AppConfig.Api_Url}/Requests/RequestAddTurkish";
 			var _data = new
 			{
 				ConsoleTypeID = ConsoleTypeID,
@@ -104,7 +104,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		/// </summary>
 		public List<Model_Api_RequestStatus> GetRequestStatusesList()
 		{
-			var _url = $"https://api.consoleshop.example/v1/Requests/GetRequestStatusesList";
+			var _url = $"{AppConfig.Api_Url}/Requests/GetRequestStatusesList";
 			_apiReader.GetMyType<object>(_url, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<List<Model_Api_RequestStatus>> _result = null;
@@ -121,7 +121,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		{
 			if (string.IsNullOrWhiteSpace(Login)) { return null; }
 			if (string.IsNullOrWhiteSpace(Salt)) { return null; }
-			var _url = $"https://api.consoleshop.example/v1/Requests/GetRequestsList";
+			var _url = $"{AppConfig.Api_Url}/Requests/GetRequestsList";
 			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			Model_Api_Common<List<Model_Api_Request>> _result = null;

@@ -32,7 +32,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		{
 			if (string.IsNullOrWhiteSpace(Login)) { return null; }
 			if (string.IsNullOrWhiteSpace(Salt)) { return null; }
-			var _url = $"https://api.consoleshop.example/v1/Talks/Get_UnreadedCount";
+			var _url = $"{AppConfig.Api_Url}/Talks/Get_UnreadedCount";
 			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();
 			return _resultText.ToInt_Nullable();
@@ -44,7 +44,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		{
 			if (string.IsNullOrWhiteSpace(Login)) { return null; }
 			if (string.IsNullOrWhiteSpace(Salt)) { return null; }
-			var _url = $"https://api.consoleshop.example/v1/Talks/Get_UnreadedCountByRequestID";
+			var _url = $"{AppConfig.Api_Url}/Talks/Get_UnreadedCountByRequestID";
 			if (RequestID > 0)
 			{
 				_url += "?";
@@ -69,7 +69,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			if (string.IsNullOrWhiteSpace(Salt)) { return -1; }
 			if (RequestID <= 0) { return -1; }
 			if (string.IsNullOrWhiteSpace(Value)) { return -1; }
-			var _url = $"https://api.consoleshop.example/v1/Talks/AddMessage";
+			var _url = $"{AppConfig.Api_Url}/Talks/AddMessage";
 			var _data = new
 			{
 				RequestID = RequestID,
@@ -104,7 +104,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			if (string.IsNullOrWhiteSpace(Salt)) { return -1; }
 			if (RequestID <= 0) { return -1; }
 			if (string.IsNullOrWhiteSpace(FileName)) { return -1; }
-			var _url = $"https://api.consoleshop.example/v1/Talks/AddMessage_WithAttach";
+			var _url = $"{AppConfig.Api_Url}/Talks/AddMessage_WithAttach";
 			var _data = new Model_Api_Chat_AddMessage_WithAttach()
 			{
 				RequestID = RequestID,
@@ -142,7 +142,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 			if (string.IsNullOrWhiteSpace(Login)) { return -1; }
 			if (string.IsNullOrWhiteSpace(Salt)) { return -1; }
 			if (RequestID <= 0) { return -1; }
-			var _url = $"https://api.consoleshop.example/v1/Talks/MarkaAsReaded_AllFromUsers";
+			var _url = $"{AppConfig.Api_Url}/Talks/MarkaAsReaded_AllFromUsers";
 			if (RequestID > 0)
 			{
 				_url += "?";
@@ -163,7 +163,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		/// </summary>
 		public List<Model_Api_ChatMessage> GetList(string Login, string Salt, int RequestID, int? SkipLast = null, int? Count = null)
 		{
-			var _url = $"https://api.consoleshop.example/v1/Talks/GetList";
+			var _url = $"{AppConfig.Api_Url}/Talks/GetList";
 			if ((SkipLast != null && SkipLast > 0) || (Count != null && Count > 0) || (RequestID > 0))
 			{
 				_url += "?";
@@ -185,7 +185,7 @@ namespace EVRINO.PlayHelper.Datas.Business
 		/// </summary>
 		public byte[] GetAttachment(string Login, string Salt, long ID)
 		{
-			var _url = "https://api.consoleshop.example/v1";
+			var _url = AppConfig.Api_Url;
 			_url += $"/Talks/GetAttachment?Chat_AttachmentID={ID}";
 			_apiReaderSecure.GetMyType<object>(_url, Login, Salt, out var _resultObject);
 			string _resultText = _resultObject?.ToString();

@@ -8,6 +8,12 @@ namespace EVRINO.PlayHelper.Datas.Prefs
 	/// </summary>
 	public static class AppConfig
 	{
+		/// <summary>
+		/// The API's address up to /v1, not kept in the file. The environment variable
+		/// PLAYHELPER_API_URL overrides it, and tests may set it.
+		/// </summary>
+		public static string Api_Url { get; set; } = Environment.GetEnvironmentVariable("PLAYHELPER_API_URL") ?? "https://api.consoleshop.example/v1";
+
 		public static string Client_Login
 		{
 			get => Get(nameof(Client_Login));
