@@ -22,6 +22,15 @@ public partial class Page_ActivateStep5 : Page
             // Loaded fires again whenever the page re-enters the visual tree, so this highlight is
             // reapplied on every visit; the second item is cleared before the first is selected.
             PlayHelper.Helpers.Helper_RootNavigation.Select_FirstItem();
+            //-------------------------------
+            // account of the selected request
+            //-------------------------------
+            var request = PlayHelper.Helpers.VarsWin.List_Request.FirstOrDefault(r => r.ID == PlayHelper.Helpers.VarsWin.Selected_RequestID);
+            if (request != null)
+            {
+                textBox_Login.Text = request.Account_Login_Turkish;
+                textBox_Pass.Text = request.Account_Password_Turkish;
+            }
         };
     }//Page_ActivateStep5
     //----------------------------------------------------------------------------------------------------------------------
