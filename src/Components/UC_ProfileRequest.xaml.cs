@@ -46,9 +46,9 @@ namespace EVRINO.PlayHelper.Components
                 // decides which border becomes visible.
                 textBlock_1_Message.Text = value.MessageToClient;
                 textBlock_1_MessageError.Text = value.MessageToClient;
-                // The first character of KeyData is shown as the code label. A null KeyData shows
-                // "?".
-                textBlock_1_Code.Text = value.KeyData?.First().ToString()??"?";
+                // The first character of KeyData is shown as the code label. A null or empty
+                // KeyData shows "?".
+                textBlock_1_Code.Text = string.IsNullOrEmpty(value.KeyData) ? "?" : value.KeyData.First().ToString();
                 // The rest of the key is upper-cased and spaced out. For example, "Xab1" gives
                 // label "X" and value "A B 1". Keys of two characters or fewer leave the value
                 // text as it was.
@@ -175,7 +175,7 @@ namespace EVRINO.PlayHelper.Components
                 textBox_2_Pass.Text = value.Account_Password_Turkish;
                 textBlock_2_Message.Text = value.MessageToClient;
                 textBlock_2_MessageError.Text = value.MessageToClient;
-                textBlock_2_Code.Text = value.KeyData?.First().ToString() ?? "?";
+                textBlock_2_Code.Text = string.IsNullOrEmpty(value.KeyData) ? "?" : value.KeyData.First().ToString();
                 if (value.KeyData?.Length > 2)
                 {
                     string strPrint = "";

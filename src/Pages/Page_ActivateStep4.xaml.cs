@@ -13,6 +13,11 @@ namespace EVRINO.PlayHelper.Pages
     {
         private bool _flag_IsUnload = false;
 
+        /// <summary>
+        /// The worker thread of the latest load; an older one stops at its next check.
+        /// </summary>
+        private Thread? _thread;
+
         public Page_ActivateStep4()
         {
             InitializeComponent();
@@ -23,11 +28,11 @@ namespace EVRINO.PlayHelper.Pages
                 Helper_RootNavigation.Select_FirstItem();
 
                 // Reset on every Loaded because the page can be loaded again after Unloaded set
-                // the flag. Each load starts its own worker thread.
+                // the flag. Each load starts its own worker thread and retires the previous one.
                 _flag_IsUnload = false;
 
-                Thread thread = new Thread(Run_Progress);
-                thread.Start();
+                _thread = new Thread(Run_Progress);
+                _thread.Start();
             };
             this.Unloaded += Page_ActivateStep4_Unloaded;
         }
@@ -77,6 +82,7 @@ namespace EVRINO.PlayHelper.Pages
             for (int i = 0; i < 40; i++)
             {
                 Thread.Sleep(50);
+                if (this._thread != Thread.CurrentThread) return;
 
                 Application.Current?.Dispatcher.Invoke(() =>
                 {
@@ -94,6 +100,7 @@ namespace EVRINO.PlayHelper.Pages
             for (int i = 0; i < 40; i++)
             {
                 Thread.Sleep(50);
+                if (this._thread != Thread.CurrentThread) return;
 
                 Application.Current?.Dispatcher.Invoke(() =>
                 {
@@ -111,6 +118,7 @@ namespace EVRINO.PlayHelper.Pages
             for (int i = 0; i < 40; i++)
             {
                 Thread.Sleep(50);
+                if (this._thread != Thread.CurrentThread) return;
 
                 Application.Current?.Dispatcher.Invoke(() =>
                 {
@@ -140,8 +148,8 @@ namespace EVRINO.PlayHelper.Pages
                 Thread.Sleep(1000);
 
                 // Checked after each sleep and again before navigating, so leaving the page during
-                // the countdown cancels the automatic jump to chat.
-                if (this._flag_IsUnload) return;
+                // the countdown, or loading it again, cancels this thread's jump to chat.
+                if (this._flag_IsUnload || this._thread != Thread.CurrentThread) return;
 
                 Application.Current?.Dispatcher.Invoke(() =>
                 {
@@ -151,7 +159,7 @@ namespace EVRINO.PlayHelper.Pages
                 });
             }
 
-            if (this._flag_IsUnload) return;
+            if (this._flag_IsUnload || this._thread != Thread.CurrentThread) return;
 
             Application.Current?.Dispatcher.Invoke(() =>
             {

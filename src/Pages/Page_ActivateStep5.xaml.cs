@@ -32,6 +32,11 @@ public partial class Page_ActivateStep5 : Page
                 textBox_Pass.Text = request.Account_Password_Turkish;
             }
         };
+        Unloaded += (_, _) =>
+        {
+            if (Application.Current.MainWindow is MainWindow window)
+                window.EvrinoEv_ContentDialog_Main_ClickOk -= Page_ActivateStep5_EvrinoEv_ContentDialog_Main_ClickOk;
+        };
     }//Page_ActivateStep5
     //----------------------------------------------------------------------------------------------------------------------
     private void Button_Click(object sender, RoutedEventArgs e)
@@ -40,6 +45,8 @@ public partial class Page_ActivateStep5 : Page
         if (Application.Current.MainWindow is MainWindow)
         {
             (Application.Current.MainWindow as MainWindow).contentDialog_Main.Visibility = Visibility.Visible;
+            // Subscribed once however often the button is clicked, and dropped when the page unloads.
+            (Application.Current.MainWindow as MainWindow).EvrinoEv_ContentDialog_Main_ClickOk -= Page_ActivateStep5_EvrinoEv_ContentDialog_Main_ClickOk;
             (Application.Current.MainWindow as MainWindow).EvrinoEv_ContentDialog_Main_ClickOk += Page_ActivateStep5_EvrinoEv_ContentDialog_Main_ClickOk;
         }
     }
@@ -51,12 +58,15 @@ public partial class Page_ActivateStep5 : Page
     private void Button_LoginCopy_Click(object sender, RoutedEventArgs e)
     {
         // The text boxes are read-only, so this copies exactly what the page put there;
-        // Clipboard.SetText throws if another process holds the clipboard open.
-        Clipboard.SetText(textBox_Login.Text);
+        // Clipboard.SetText throws if another process holds the clipboard open, and then nothing
+        // is copied.
+        try { Clipboard.SetText(textBox_Login.Text); }
+        catch (System.Runtime.InteropServices.ExternalException) { }
     }
     private void Button_PassCopy_Click(object sender, RoutedEventArgs e)
     {
-        Clipboard.SetText(textBox_Pass.Text);
+        try { Clipboard.SetText(textBox_Pass.Text); }
+        catch (System.Runtime.InteropServices.ExternalException) { }
     }
     //----------------------------------------------------------------------------------------------------------------------
 }//Page_ActivateStep5

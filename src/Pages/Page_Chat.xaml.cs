@@ -692,11 +692,10 @@ namespace EVRINO.PlayHelper.Pages
                     #region Проверка на изображение
 
                     bool file_IsImage = false;
-                    // The extension is the text after the last dot and is compared
-                    // case-sensitively: "photo.jpg" counts as an image, but "photo.JPG" and a name
-                    // without a dot do not.
+                    // The extension is the text after the last dot, in any case: "photo.jpg" and
+                    // "photo.JPG" count as images, but a name without a dot does not.
                     var file_arr = file_FileName.Split('.');
-                    var file_ext = file_arr[file_arr.Length - 1];
+                    var file_ext = file_arr[file_arr.Length - 1].ToLowerInvariant();
 
                     if ((file_ext == "png") || (file_ext == "jpg") || (file_ext == "jpeg"))
                     {

@@ -46,10 +46,16 @@ namespace EVRINO.PlayHelper.Pages {
         }
         #region Background
         /// <summary>
-        /// Hides the ring shown by Button_Click_OK, then moves to the confirmation page.
+        /// Hides the ring shown by Button_Click_OK, then moves to the confirmation page, or shows the
+        /// error and stays when no code was sent.
         /// </summary>
         private void Background_Phone_GetCode_EvrinoEv_Complete(int Result, string Message) {
             progressRing_Main.Visibility = Visibility.Hidden;
+            if (Result <= 0) {
+                textBlock_Info_Error.Text = string.IsNullOrWhiteSpace(Message) ? "Ошибка отправки кода" : Message;
+                textBlock_Info_Error.Visibility = Visibility.Visible;
+                return;
+            }
             (Application.Current.MainWindow as MainWindow)?.RootNavigation.Navigate(typeof(Page_LoginConfirm));
         }
         #endregion

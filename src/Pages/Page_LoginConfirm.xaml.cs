@@ -220,13 +220,14 @@ namespace EVRINO.PlayHelper.Pages
             }
 
             // A second character with the next box empty is split across the two boxes, e.g. "12"
-            // in box 1 becomes "1" here and "2" in box 2.
+            // in box 1 becomes "1" here and "2" in box 2; a pasted "1234" passes "234" on to box 2,
+            // which splits it the same way.
             if (textBox_1.Text.Count() > 1 && string.IsNullOrWhiteSpace(textBox_2.Text))
             {
                 textBox_2.BorderBrush = System.Windows.Media.Brushes.White;
                 // Assigning Text raises the TextChanged handlers again, and they move focus
                 // themselves, so the Focus call comes last to decide where the caret ends.
-                textBox_2.Text = textBox_1.Text.Last().ToString();
+                textBox_2.Text = textBox_1.Text.Substring(1);
                 textBox_1.Text = textBox_1.Text.First().ToString();
                 textBox_2.Focus();
                 return;
@@ -250,7 +251,7 @@ namespace EVRINO.PlayHelper.Pages
             if (textBox_2.Text.Count() > 1 && string.IsNullOrWhiteSpace(textBox_3.Text))
             {
                 textBox_3.BorderBrush = System.Windows.Media.Brushes.White;
-                textBox_3.Text = textBox_2.Text.Last().ToString();
+                textBox_3.Text = textBox_2.Text.Substring(1);
                 textBox_2.Text = textBox_2.Text.First().ToString();
                 textBox_3.Focus();
                 return;
@@ -272,7 +273,7 @@ namespace EVRINO.PlayHelper.Pages
             if (textBox_3.Text.Count() > 1 && string.IsNullOrWhiteSpace(textBox_4.Text))
             {
                 textBox_4.BorderBrush = System.Windows.Media.Brushes.White;
-                textBox_4.Text = textBox_3.Text.Last().ToString();
+                textBox_4.Text = textBox_3.Text.Substring(1);
                 textBox_3.Text = textBox_3.Text.First().ToString();
                 textBox_4.Focus();
                 return;

@@ -27,6 +27,10 @@ namespace PlayHelper.Tests
             Assert.Equal(-1, bl.Talks.AddMessage(AppConfig.Client_Login, AppConfig.Client_Guid, 0, "text"));
             Assert.Equal(-1, bl.Talks.AddMessage(AppConfig.Client_Login, AppConfig.Client_Guid, id, " "));
             Assert.Equal(-1, bl.Talks.AddMessage_WithAttach(AppConfig.Client_Login, AppConfig.Client_Guid, id, "", new byte[] { 1 }, false));
+
+            // The worker hands on the refusal, not a made-up 0.
+            var chat = new Background_Chat_AddMessage();
+            Assert.Equal(-1, Await<int>(done => { chat.EvrinoEv_Complete += (r, _) => done(r); chat.Start(" "); }));
         }
 
         [Fact]

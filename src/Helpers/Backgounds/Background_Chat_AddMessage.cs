@@ -61,7 +61,6 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
             _result = _bl.Chats.AddMessage(AppConfig.Client_Login, AppConfig.Client_Guid, _value);
 
             _message = "";
-            _result = 0;
         }
 
         /// <summary>
@@ -70,7 +69,7 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
         /// </summary>
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            EvrinoEv_Complete?.Invoke(_result, _message);
+            EvrinoEv_Complete?.Invoke(e.Error == null ? _result : -1, e.Error?.Message ?? _message);
         }
     }
 }

@@ -97,9 +97,9 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
 
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            // Handlers receive null when the list call returns null, even though the parameter
-            // type is non-nullable.
-            EvrinoEv_Complete?.Invoke(_data!);
+            // Handlers receive null when the list call returns null or DoWork threw, even though
+            // the parameter type is non-nullable.
+            EvrinoEv_Complete?.Invoke((e.Error == null ? _data : null)!);
         }
     }
 }

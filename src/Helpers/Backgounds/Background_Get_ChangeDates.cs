@@ -63,7 +63,7 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             // The result is nullable and goes to handlers unchecked.
-            EvrinoEv_Complete?.Invoke(_data);
+            EvrinoEv_Complete?.Invoke(e.Error == null ? _data : null);
         }
     }
 }

@@ -60,8 +60,8 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
 
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            // Result may be null. Message is always empty here.
-            EvrinoEv_Complete?.Invoke(_result, _message);
+            // Result may be null, and is null when DoWork threw; Message is then the exception's.
+            EvrinoEv_Complete?.Invoke(e.Error == null ? _result : null, e.Error?.Message ?? _message);
         }
     }
 }

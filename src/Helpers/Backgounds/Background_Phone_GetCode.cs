@@ -61,11 +61,12 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
         }
 
         /// <summary>
-        /// Result is the server's integer status and Message is always empty.
+        /// Result is the server's integer status and Message is empty; if DoWork threw, they are -1
+        /// and the exception's message.
         /// </summary>
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            EvrinoEv_Complete?.Invoke(_result, _message);
+            EvrinoEv_Complete?.Invoke(e.Error == null ? _result : -1, e.Error?.Message ?? _message);
         }
     }
 }

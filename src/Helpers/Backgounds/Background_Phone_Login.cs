@@ -71,11 +71,12 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
 
         /// <summary>
         /// This runs after DoWork on the starting thread. Salt is whatever Phone_Login wrote to its
-        /// out value, and Message is empty.
+        /// out value, and Message is empty. If DoWork threw, Result is -1, Salt is empty and Message
+        /// is the exception's.
         /// </summary>
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            EvrinoEv_Complete?.Invoke(_result, _message, _salt);
+            EvrinoEv_Complete?.Invoke(e.Error == null ? _result : -1, e.Error?.Message ?? _message, e.Error == null ? _salt : "");
         }
     }
 }

@@ -72,14 +72,14 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
             // This is set before the completion event, so handlers and later date-change lookups
             // see it. It is overwritten on every run, whatever the result.
             VarsWin.Selected_RequestID = _result;
-            // The server's message is passed on as is; most other workers here always send an
-            // empty one.
+            // The server's message is passed on as is; most other workers here send an empty one
+            // unless DoWork threw.
             _message = mess;
         }
 
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            EvrinoEv_Complete?.Invoke(_result, _message);
+            EvrinoEv_Complete?.Invoke(e.Error == null ? _result : -1, e.Error?.Message ?? _message);
         }
     }
 }

@@ -57,7 +57,7 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             // The parameter is nullable, so handlers check it before use.
-            EvrinoEv_Complete?.Invoke(_data);
+            EvrinoEv_Complete?.Invoke(e.Error == null ? _data : null);
         }
     }
 }

@@ -75,7 +75,7 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
 
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            EvrinoEv_Complete?.Invoke(_result, _message);
+            EvrinoEv_Complete?.Invoke(e.Error == null ? _result : -1, e.Error?.Message ?? _message);
         }
     }
 }

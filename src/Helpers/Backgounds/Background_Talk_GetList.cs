@@ -100,8 +100,8 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
 
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            // Handlers receive null when the list call returns null.
-            EvrinoEv_Complete?.Invoke(_data);
+            // Handlers receive null when the list call returns null or DoWork threw.
+            EvrinoEv_Complete?.Invoke(e.Error == null ? _data : null);
         }
     }
 }

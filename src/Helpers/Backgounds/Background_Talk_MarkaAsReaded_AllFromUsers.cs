@@ -5,7 +5,7 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
 {
     /// <summary>
     /// Calls Talks.MarkaAsReaded_AllFromUsers for one request ID off the UI thread. The server's
-    /// integer result goes to EvrinoEv_Complete, and Message is always empty.
+    /// integer result goes to EvrinoEv_Complete, and Message is empty unless DoWork threw.
     /// </summary>
     public class Background_Talk_MarkaAsReaded_AllFromUsers
     {
@@ -62,12 +62,12 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
         }
 
         /// <summary>
-        /// This runs after DoWork on the thread that called Start. If DoWork threw, it still fires
-        /// with the fields as they stand.
+        /// This runs after DoWork on the thread that called Start. If DoWork threw, it reports -1
+        /// and the exception's message.
         /// </summary>
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            EvrinoEv_Complete?.Invoke(_result, _message);
+            EvrinoEv_Complete?.Invoke(e.Error == null ? _result : -1, e.Error?.Message ?? _message);
         }
     }
 }
