@@ -72,13 +72,10 @@ namespace EVRINO.PlayHelper
                 System.Windows.MessageBox.Show($"Ошибка создания файла настроек {log_path}. Собрана статистика по приложению. Вы можете ее отправить по запросу разработчиков");
             }
 
-            builder.ConfigureLogging(builder =>
+            builder.ConfigureLogging(logging =>
             {
-                // This builder is the logging builder; the lambda parameter shadows the host
-                // builder.
-                builder.AddLog4Net(log_path);
+                logging.AddLog4Net(log_path);
             });
-            var options = new Log4NetProviderOptions();
 
             // The host is built only for its logger factory and is never started. On null, AppLog
             // keeps its current factory.
@@ -91,28 +88,28 @@ namespace EVRINO.PlayHelper
             this._log = AppLog.CreateLogger(this.GetType());
 
             // Создание пустого файла конфигурации, если его нет
-            var log_path1 = VarsWin.FilePath_EVRINO_Config;
-            var dir1 = Path.GetDirectoryName(log_path1);
+            var config_path = VarsWin.FilePath_EVRINO_Config;
+            var config_dir = Path.GetDirectoryName(config_path);
             try
             {
-                if (!Directory.Exists(dir1))
+                if (!Directory.Exists(config_dir))
                 {
-                    Directory.CreateDirectory(dir1);
+                    Directory.CreateDirectory(config_dir);
                 }
 
-                if (!File.Exists(log_path1))
+                if (!File.Exists(config_path))
                 {
                     // File.Create returns an open stream. Disposing it releases the handle and
                     // leaves a zero-length file.
-                    File.Create(log_path1).Dispose();
+                    File.Create(config_path).Dispose();
                 }
 
                 // Set only when no step above threw.
-                AppConfigWin_Helpers.ConfigPath = log_path1;
+                AppConfigWin_Helpers.ConfigPath = config_path;
             }
             catch (Exception e)
             {
-                this._log.LogError(e, $"1.24.7.19 Ошибка инициализации Config");
+                this._log.LogError(e, $"{VarsWin.Version_Str} Ошибка инициализации Config");
             }
 
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
@@ -122,7 +119,7 @@ namespace EVRINO.PlayHelper
         {
             // ExceptionObject need not be an Exception; in that case null is logged as the
             // exception.
-            this._log.LogError(e.ExceptionObject as Exception, $"1.24.7.19 UnhandledException");
+            this._log.LogError(e.ExceptionObject as Exception, $"{VarsWin.Version_Str} UnhandledException");
             System.Windows.MessageBox.Show($"Собрана статистика по приложению. Вы можете ее отправить по запросу разработчиков ");
         }
     }
