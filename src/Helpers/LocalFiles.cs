@@ -51,8 +51,7 @@ namespace EVRINO.PlayHelper.Helpers
                 return -1;
 
             var folder = $"{VarsWin.FilesPath_Media_ChatMessageAttachments}{ID}";
-            // Must match _fileName, or Get_ChatMessageAttachment will not find the file.
-            var path = folder + "\\main.tmp";
+            var path = $"{folder}\\{_fileName}";
 
             if (!Directory.Exists(folder))
                 Directory.CreateDirectory(folder);

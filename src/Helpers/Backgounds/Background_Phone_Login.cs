@@ -60,11 +60,9 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
 
         private void Bw_DoWork(object? sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            string tt;
-            // The salt comes back as an out value and is copied to a field so the completed
-            // handler can pass it on.
-            _result = _bl.Clients.Phone_Login(_phone, _code, out tt);
-            _salt= tt;
+            // The salt comes back as an out value into a field, so the completed handler can
+            // pass it on.
+            _result = _bl.Clients.Phone_Login(_phone, _code, out _salt);
 
             _message = "";
         }

@@ -66,15 +66,13 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
 
         private void Bw_DoWork(object? sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            string mess;
+            // The server's message is passed on as is; most other workers here send an empty one
+            // unless DoWork threw.
             _result = _bl.Requests.RequestAdd(AppConfig.Client_Login, AppConfig.Client_Guid,
-                _consoleTypeID, _fIO, _phone, _email, _keyVal, out mess);
+                _consoleTypeID, _fIO, _phone, _email, _keyVal, out _message);
             // This is set before the completion event, so handlers and later date-change lookups
             // see it. It is overwritten on every run, whatever the result.
             VarsWin.Selected_RequestID = _result;
-            // The server's message is passed on as is; most other workers here send an empty one
-            // unless DoWork threw.
-            _message = mess;
         }
 
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)

@@ -71,14 +71,12 @@ namespace EVRINO.PlayHelper.Helpers.Backgounds
 
         private void Bw_DoWork(object? sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            string mess;
+            // The server's message is passed on unchanged.
             _result = _bl.Requests.RequestAddTurkish(AppConfig.Client_Login, AppConfig.Client_Guid, 
-                _consoleTypeID, _fIO, _phone, _email, _keyVal, _login, _pass, out mess);
+                _consoleTypeID, _fIO, _phone, _email, _keyVal, _login, _pass, out _message);
             // This is set before the completion event, so handlers and later date-change lookups
             // read this ID. It is overwritten on every run, whatever the result.
             VarsWin.Selected_RequestID = _result;
-            // The server's message is passed on unchanged.
-            _message = mess;
         }
 
         private void Bw_RunWorkerCompleted(object? sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
