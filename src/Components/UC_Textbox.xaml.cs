@@ -63,9 +63,9 @@ namespace EVRINO.PlayHelper.Components
         {
             if (!string.IsNullOrWhiteSpace(this.EvrinoProp_Mask))
             {
-                string _e = "";
-                int z = -1;
-                string _p = "^[A-Za-z0-9]+$"; // паттерн, для проверки на разрешенные символы
+                string _formatted = "";
+                int _index = -1;
+                string _pattern = "^[A-Za-z0-9]+$"; // паттерн, для проверки на разрешенные символы
 
                 // Masks are matched as exact strings; any other non-blank mask leaves the text
                 // untouched.
@@ -74,26 +74,26 @@ namespace EVRINO.PlayHelper.Components
                     case "*-****-****.ToUpper()":
 
                         string _value = this.EvrinoProp_Value.Replace("-", "");
-                        _e = ""; z = -1;
+                        _formatted = ""; _index = -1;
                         foreach (Char c in _value)
                         {
-                            z++;
+                            _index++;
                             // Dashes go before the second and sixth characters, so "ab12cd34e"
                             // becomes "A-B12C-D34E".
-                            if (z == 1 || z == 5)
+                            if (_index == 1 || _index == 5)
                             {
-                                _e += "-";
+                                _formatted += "-";
                             }
-                            _e += c;
+                            _formatted += c;
 
                         }
                         // Eleven is one character, a dash, four, a dash and four; longer input is
                         // cut off.
-                        if (_e.Length > 11) { _e = _e.Substring(0, 11); }
+                        if (_formatted.Length > 11) { _formatted = _formatted.Substring(0, 11); }
                         // Assigning the value raises TextChanged again. The formatted text strips
                         // and reformats to the same string, so the nested pass changes nothing
                         // more.
-                        this.EvrinoProp_Value = _e.ToUpper();
+                        this.EvrinoProp_Value = _formatted.ToUpper();
                         // Replacing the text moves the caret, so it is put back at the end to let
                         // typing continue there.
                         this.textBox_Main.SelectionStart = this.textBox_Main.Text.Length;
@@ -107,26 +107,26 @@ namespace EVRINO.PlayHelper.Components
                         {
                             this.EvrinoProp_Value = this.EvrinoProp_Value.ToUpper();
                             this.textBox_Main.SelectionStart = this.textBox_Main.Text.Length;
-                            if (!System.Text.RegularExpressions.Regex.Match(this.EvrinoProp_Value.Replace("-",""), _p).Success && !string.IsNullOrWhiteSpace(this.EvrinoProp_Value)) { this.EvrinoProp_Error = "Введены недопустимые символы"; }
+                            if (!System.Text.RegularExpressions.Regex.Match(this.EvrinoProp_Value.Replace("-",""), _pattern).Success && !string.IsNullOrWhiteSpace(this.EvrinoProp_Value)) { this.EvrinoProp_Error = "Введены недопустимые символы"; }
                             else                                                          {                                                               this.EvrinoProp_Error = ""; }
                             break;
                         }
                         
                         _value = this.EvrinoProp_Value.Replace("-", "");
-                        _e = ""; z = -1;
+                        _formatted = ""; _index = -1;
                         foreach (Char c in _value)
                         {
-                            z++;
-                            if (z == 1){_e += "-";}
-                            _e += c;
+                            _index++;
+                            if (_index == 1){_formatted += "-";}
+                            _formatted += c;
 
                         }
                         // Ten is one character, a dash and eight more; anything beyond is dropped.
-                        if (_e.Length > 10) { _e = _e.Substring(0, 10); }
+                        if (_formatted.Length > 10) { _formatted = _formatted.Substring(0, 10); }
 
                         // The pattern needs at least one character, so an empty field would fail
                         // it; the blank check keeps an empty field free of an error.
-                        if (!System.Text.RegularExpressions.Regex.Match(_e.Replace("-", ""), _p).Success && !string.IsNullOrWhiteSpace(this.EvrinoProp_Value))
+                        if (!System.Text.RegularExpressions.Regex.Match(_formatted.Replace("-", ""), _pattern).Success && !string.IsNullOrWhiteSpace(this.EvrinoProp_Value))
                         {
                             this.textBox_Main.BorderBrush = new SolidColorBrush(Color.FromRgb(242, 83, 55));
                             this.EvrinoProp_Error = "Введены недопустимые символы"; this.EvrinoProp_Error = "Введены недопустимые символы";
@@ -137,7 +137,7 @@ namespace EVRINO.PlayHelper.Components
                             this.EvrinoProp_Error = "";this.EvrinoProp_Error = "";
                         }
 
-                        this.EvrinoProp_Value = _e.ToUpper();
+                        this.EvrinoProp_Value = _formatted.ToUpper();
                         this.textBox_Main.SelectionStart = this.textBox_Main.Text.Length;
 
                         break;
@@ -147,22 +147,22 @@ namespace EVRINO.PlayHelper.Components
                         {
                             this.EvrinoProp_Value = this.EvrinoProp_Value.ToUpper();
                             this.textBox_Main.SelectionStart = this.textBox_Main.Text.Length;
-                            if (!System.Text.RegularExpressions.Regex.Match(this.EvrinoProp_Value.Replace("-", ""), _p).Success && !string.IsNullOrWhiteSpace(this.EvrinoProp_Value)) { this.EvrinoProp_Error = "Введены недопустимые символы"; }
+                            if (!System.Text.RegularExpressions.Regex.Match(this.EvrinoProp_Value.Replace("-", ""), _pattern).Success && !string.IsNullOrWhiteSpace(this.EvrinoProp_Value)) { this.EvrinoProp_Error = "Введены недопустимые символы"; }
                             else                                                                                                                                    { this.EvrinoProp_Error = ""; }
                             break;
                         }
 
                         _value = this.EvrinoProp_Value.Replace("-", "");
-                        _e = ""; z = -1;
+                        _formatted = ""; _index = -1;
                         foreach (Char c in _value)
                         {
-                            z++;
-                            if (z == 1) { _e += "-"; }
-                            _e += c;
+                            _index++;
+                            if (_index == 1) { _formatted += "-"; }
+                            _formatted += c;
 
                         }
 
-                        if (!System.Text.RegularExpressions.Regex.Match(_e.Replace("-", ""), _p).Success && !string.IsNullOrWhiteSpace(this.EvrinoProp_Value))
+                        if (!System.Text.RegularExpressions.Regex.Match(_formatted.Replace("-", ""), _pattern).Success && !string.IsNullOrWhiteSpace(this.EvrinoProp_Value))
                         {
                             this.textBox_Main.BorderBrush = new SolidColorBrush(Color.FromRgb(242, 83, 55));
                             this.EvrinoProp_Error = "Введены недопустимые символы"; this.EvrinoProp_Error = "Введены недопустимые символы";
@@ -173,7 +173,7 @@ namespace EVRINO.PlayHelper.Components
                             this.EvrinoProp_Error = ""; this.EvrinoProp_Error = "";
                         }
 
-                        this.EvrinoProp_Value = _e.ToUpper();
+                        this.EvrinoProp_Value = _formatted.ToUpper();
                         this.textBox_Main.SelectionStart = this.textBox_Main.Text.Length;
                         break;
                     case "phone":

@@ -73,12 +73,12 @@ namespace EVRINO.PlayHelper.Pages
 				}
             };
 
-            SizeChanged += Page_Chat_SizeChanged;
+            SizeChanged += Page_ActivateStep3_SizeChanged;
             // Sets the height once at construction. After that it is updated on every size change.
-            Change_ChatHeight();
+            Change_MainHeight();
         }
 
-        private void Change_ChatHeight()
+        private void Change_MainHeight()
         {
             var x = (Application.Current.MainWindow as MainWindow)?.Height ?? 1000;
             // For a 1200-high window x is 202 and the grid gets 962. The 1000 fallback, used when
@@ -86,9 +86,9 @@ namespace EVRINO.PlayHelper.Pages
             x -= 1000 - 2; // минимальная ширина окна
             grid_Main.Height = 760 + x;
         }
-        private void Page_Chat_SizeChanged(object sender, SizeChangedEventArgs e)
+        private void Page_ActivateStep3_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            Change_ChatHeight();
+            Change_MainHeight();
         }
 
         private void Background_Request_Add_EvrinoEv_Complete(int Result, string Message)

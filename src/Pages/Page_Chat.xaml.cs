@@ -122,7 +122,7 @@ namespace EVRINO.PlayHelper.Pages
             // The page is its own binding source, and this is set before the XAML loads.
             DataContext = this;
             InitializeComponent();
-            Loaded += new RoutedEventHandler((_, _) =>
+            Loaded += (_, _) =>
             {
                 // Clears the first and second navigation items, so neither stays selected while
                 // this page is shown.
@@ -154,10 +154,10 @@ namespace EVRINO.PlayHelper.Pages
 
                     timer_Refresh.Start();
                 }
-            });
+            };
             // The timer stops when the page unloads, and Loaded starts it again on the next visit.
-            Unloaded += new RoutedEventHandler(Page_Chat_Unloaded);
-            SizeChanged += new SizeChangedEventHandler(Page_Chat_SizeChanged);
+            Unloaded += Page_Chat_Unloaded;
+            SizeChanged += Page_Chat_SizeChanged;
 
             // Sets the height once during construction, since SizeChanged only fires after the
             // first layout pass.

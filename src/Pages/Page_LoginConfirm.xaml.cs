@@ -153,11 +153,11 @@ namespace EVRINO.PlayHelper.Pages
 
                     // With the application shutting down, Current is null and the update is
                     // skipped.
-                    Application.Current?.Dispatcher.Invoke((Action)(() =>
+                    Application.Current?.Dispatcher.Invoke(() =>
                     {
                         stackPanel_NewCode.Visibility = Visibility.Visible;
                         textBlock_Info_Error.Visibility = Visibility.Hidden;
-                    }));
+                    });
                 }).Start();
             }
             else
@@ -215,7 +215,7 @@ namespace EVRINO.PlayHelper.Pages
             // handlers does not push focus forward again.
             if (textBox_1.Text.Count() <= 0)
             {
-                ((Wpf.Ui.Controls.TextBox)textBox_1).BorderBrush = System.Windows.Media.Brushes.Transparent;
+                textBox_1.BorderBrush = System.Windows.Media.Brushes.Transparent;
                 return;
             }
 
@@ -233,7 +233,7 @@ namespace EVRINO.PlayHelper.Pages
                 return;
             }
 
-            ((Wpf.Ui.Controls.TextBox)textBox_1).BorderBrush = System.Windows.Media.Brushes.White;
+            textBox_1.BorderBrush = System.Windows.Media.Brushes.White;
             // Otherwise the box keeps only the last character of its text; the handler runs again
             // for this assignment, sees one character and leaves the text unchanged.
             textBox_1.Text = textBox_1.Text.Last().ToString();
@@ -244,7 +244,7 @@ namespace EVRINO.PlayHelper.Pages
         {
             if (textBox_2.Text.Count() <= 0)
             {
-                ((Wpf.Ui.Controls.TextBox)textBox_2).BorderBrush = System.Windows.Media.Brushes.Transparent;
+                textBox_2.BorderBrush = System.Windows.Media.Brushes.Transparent;
                 return;
             }
 
@@ -257,7 +257,7 @@ namespace EVRINO.PlayHelper.Pages
                 return;
             }
 
-            ((Wpf.Ui.Controls.TextBox)textBox_2).BorderBrush = System.Windows.Media.Brushes.White;
+            textBox_2.BorderBrush = System.Windows.Media.Brushes.White;
             textBox_2.Text = textBox_2.Text.Last().ToString();
             textBox_3.Focus();
         }
@@ -266,7 +266,7 @@ namespace EVRINO.PlayHelper.Pages
         {
             if (textBox_3.Text.Count() <= 0)
             {
-                ((Wpf.Ui.Controls.TextBox)textBox_3).BorderBrush = System.Windows.Media.Brushes.Transparent;
+                textBox_3.BorderBrush = System.Windows.Media.Brushes.Transparent;
                 return;
             }
 
@@ -279,7 +279,7 @@ namespace EVRINO.PlayHelper.Pages
                 return;
             }
 
-            ((Wpf.Ui.Controls.TextBox)textBox_3).BorderBrush = System.Windows.Media.Brushes.White;
+            textBox_3.BorderBrush = System.Windows.Media.Brushes.White;
             textBox_3.Text = textBox_3.Text.Last().ToString();
             textBox_4.Focus();
         }
@@ -288,11 +288,11 @@ namespace EVRINO.PlayHelper.Pages
         {
             if (textBox_4.Text.Count() <= 0)
             {
-                ((Wpf.Ui.Controls.TextBox)textBox_4).BorderBrush = System.Windows.Media.Brushes.Transparent;
+                textBox_4.BorderBrush = System.Windows.Media.Brushes.Transparent;
                 return;
             }
 
-            ((Wpf.Ui.Controls.TextBox)textBox_4).BorderBrush = System.Windows.Media.Brushes.White;
+            textBox_4.BorderBrush = System.Windows.Media.Brushes.White;
             textBox_4.Text = textBox_4.Text.Last().ToString();
             // After the fourth digit focus goes to the OK button; nothing is submitted until it is
             // pressed.
@@ -401,12 +401,12 @@ namespace EVRINO.PlayHelper.Pages
             {
                 int seconds = 60;
 
-                Application.Current?.Dispatcher.Invoke((Action)(() =>
+                Application.Current?.Dispatcher.Invoke(() =>
                 {
                     // The initial text is set before the first one-second sleep so the label is
                     // not blank during it.
                     textBlock_NewCode.Text = $"Получить код повторно через {seconds} сек";
-                }));
+                });
                 // Counts 60 down to 1; unload is checked before each sleep, so the thread ends
                 // within about a second of leaving the page.
                 for (int i = seconds; i > 0; i--)
@@ -417,21 +417,21 @@ namespace EVRINO.PlayHelper.Pages
                     }
 
                     System.Threading.Thread.Sleep(1000);
-                    Application.Current?.Dispatcher.Invoke((Action)(() =>
+                    Application.Current?.Dispatcher.Invoke(() =>
                     {
                         // Invoke is synchronous, so the lambda reads the captured loop variable i
                         // before the loop decrements it, and the label shows the current tick's
                         // value.
                         textBlock_NewCode.Text = $"Получить код повторно через {i} сек";
-                    }));
+                    });
                 }
 
                 // After the countdown the label is replaced by the resend button.
-                Application.Current?.Dispatcher.Invoke((Action)(() =>
+                Application.Current?.Dispatcher.Invoke(() =>
                 {
                     textBlock_NewCode.Visibility = Visibility.Hidden;
                     button_NewCode.Visibility = Visibility.Visible;
-                }));
+                });
             }).Start();
         }
 
